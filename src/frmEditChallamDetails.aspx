@@ -19,7 +19,7 @@
                 <tr>
                     <td><asp:Label ID="Label22" runat="server" Text="Customer Challan Date" /></td>
                     <td><asp:TextBox ID="txteditCustChallanDate" runat="server" />
-                        <asp:Image ID="Image3" runat="server" AlternateText="Calendar" />
+                        <asp:Image ID="Image3" runat="server" ImageUrl="~/images/Calendar.png" AlternateText="Calendar" />
                         <cc1:CalendarExtender ID="CalendarExtender3" runat="server" TargetControlID="txteditCustChallanDate" PopupButtonID="Image3" Format="dd/MM/yyyy" /></td>
                 </tr>
                 <tr>
@@ -29,7 +29,7 @@
                 <tr>
                     <td><asp:Label ID="Label24" runat="server" Text="Report Delivery Date" /></td>
                     <td><asp:TextBox ID="txteditReportDeliveryDate" runat="server" />
-                        <asp:Image ID="Image4" runat="server" AlternateText="Calendar" />
+                        <asp:Image ID="Image4" runat="server" ImageUrl="~/images/Calendar.png" AlternateText="Calendar" />
                         <cc1:CalendarExtender ID="CalendarExtender4" runat="server" TargetControlID="txteditReportDeliveryDate" PopupButtonID="Image4" Format="dd/MM/yyyy" /></td>
                 </tr>
                 <tr>
