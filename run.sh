@@ -16,8 +16,7 @@ mariadb -e "CREATE DATABASE IF NOT EXISTS lims; CREATE USER IF NOT EXISTS lims@'
 mariadb lims < db/schema.sql
 
 mkdir -p .run
-pkill -f "SqlServer.dll|fastcgi-mono-server4" || true
-nginx -c "$here/.run/nginx.conf" -s stop 2>/dev/null || true
+pkill -f "SqlServer.dll|fastcgi-mono-server4|\.run/nginx.conf" || true
 sleep 1
 setsid dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll > .run/sqlserver.log 2>&1 &
 setsid fastcgi-mono-server4 /applications=/:"$here/src" /socket=tcp:127.0.0.1:9000 > .run/fastcgi.log 2>&1 &
