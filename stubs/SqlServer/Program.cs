@@ -33,7 +33,7 @@ class Session(Stream stream, string mariadb)
                 var r = new BinaryReader(new MemoryStream(message), Encoding.Unicode);
                 if (type == 0x12) Prelogin();
                 else if (type == 0x10) Login();
-                else if (type == 0x01) { SkipHeaders(r); Execute(new MySqlCommand(Encoding.Unicode.GetString(message, (int)r.BaseStream.Position, message.Length - (int)r.BaseStream.Position), db), false); }
+                else if (type == 0x01) Batch(r);
                 else if (type == 0x03) Rpc(r);
                 else continue;
                 Send();
@@ -118,6 +118,12 @@ class Session(Stream stream, string mariadb)
     }
 
     static void SkipHeaders(BinaryReader r) => r.BaseStream.Position = r.ReadUInt32();
+
+    void Batch(BinaryReader r)
+    {
+        SkipHeaders(r);
+        Execute(new MySqlCommand(new string(r.ReadChars((int)(r.BaseStream.Length - r.BaseStream.Position) / 2)), db), false);
+    }
 
     void Rpc(BinaryReader r)
     {
