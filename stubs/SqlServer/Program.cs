@@ -170,23 +170,21 @@ class Session(Stream stream, string mariadb)
 
     void Execute(MySqlCommand command, bool rpc)
     {
-        byte more = rpc ? (byte)0xFF : (byte)0xFD;
+        byte more = rpc ? (byte)0xFF : (byte)0xFD, last = rpc ? (byte)0xFE : (byte)0xFD;
         try
         {
             using (var reader = command.ExecuteReader())
                 do
                 {
                     if (reader.FieldCount == 0) continue;
-                    var meta = new MemoryStream();
-                    meta.Write(BitConverter.GetBytes((ushort)reader.FieldCount));
+                    reply.WriteByte(0x81);
+                    reply.Write(BitConverter.GetBytes((ushort)reader.FieldCount));
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
-                        meta.Write([0, 0, 0, 0, 1, 0]);
-                        NVarCharType(meta);
-                        BVarChar(meta, reader.GetName(i));
+                        reply.Write([0, 0, 0, 0, 1, 0]);
+                        NVarCharType();
+                        BVarChar(reply, reader.GetName(i));
                     }
-                    reply.WriteByte(0x81);
-                    reply.Write(meta.ToArray());
                     long rows = 0;
                     for (; reader.Read(); rows++)
                     {
@@ -195,7 +193,6 @@ class Session(Stream stream, string mariadb)
                     }
                     Done(more, 0x11, rows);
                 } while (reader.NextResult());
-            if (!rpc) { Done(0xFD, 0, 0); return; }
             ushort ordinal = 0;
             foreach (MySqlParameter p in command.Parameters)
                 if (p.Direction != ParameterDirection.Input)
@@ -204,10 +201,10 @@ class Session(Stream stream, string mariadb)
                     reply.Write(BitConverter.GetBytes(ordinal++));
                     BVarChar(reply, p.ParameterName.StartsWith('@') ? p.ParameterName : "@" + p.ParameterName);
                     reply.Write([1, 0, 0, 0, 0, 0, 0]);
-                    NVarCharType(reply);
+                    NVarCharType();
                     NVarChar(p.Value);
                 }
-            Done(0xFE, 0, 0);
+            Done(last, 0, 0);
         }
         catch (MySqlException e)
         {
@@ -220,14 +217,14 @@ class Session(Stream stream, string mariadb)
             BVarChar(error, "");
             error.Write(BitConverter.GetBytes(1));
             Token(0xAA, error.ToArray());
-            Done(rpc ? (byte)0xFE : (byte)0xFD, 2, 0);
+            Done(last, 2, 0);
         }
     }
 
-    void NVarCharType(Stream s)
+    void NVarCharType()
     {
-        s.Write([0xE7, 0x40, 0x1F]);
-        s.Write(Collation);
+        reply.Write([0xE7, 0x40, 0x1F]);
+        reply.Write(Collation);
     }
 
     void NVarChar(object? value)
