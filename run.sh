@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")"
 here=$PWD
-if ! command -v mono fastcgi-mono-server4 nginx mariadbd curl >/dev/null; then
+if ! type -P mono fastcgi-mono-server4 nginx mariadbd curl >/dev/null; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete mono-fastcgi-server4 nginx-light mariadb-server curl
 fi
