@@ -195,7 +195,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                         dbobj.dbManager.Open();
                         dbobj.dbManager.CreateParameters(8);
                         dbobj.dbManager.AddParameters(0, "@flag", 4, "Input", 0);
-                        dbobj.dbManager.AddParameters(1, "@WitnessID", Convert.ToInt16(dtagency.Rows[i]["WitnessID"]), "Input", 0);
+                        dbobj.dbManager.AddParameters(1, "@WitnessID", Convert.ToInt32(dtagency.Rows[i]["WitnessID"]), "Input", 0);
                         dbobj.dbManager.AddParameters(2, "@ChallanID", challanid, "Input", 0);
                         dbobj.dbManager.AddParameters(3, "@AgencyNm", Convert.ToString(dtagency.Rows[i]["AgencyNm"]), "Input", 0);
                         dbobj.dbManager.AddParameters(4, "@Witness", "", "Input", 0);

@@ -54,7 +54,8 @@ public class ChallanPageTests
     public void SaveChallan_StoresFieldsAndWritesAudit()
     {
         var number = NewNumber();
-        int id = AddChallan(number, 1);
+        Scalar("ALTER TABLE tbWitness AUTO_INCREMENT = 40000"); // agency ids past a short's range
+        int id = AddChallan(number, 1, "City Police");
         var page = new Browser().Open("?ChallanID=" + id);
         page.Fields["txteditCustChallanNo"] = number + "b";
         page.Fields["txteditCustChallanDate"] = "05/11/2026";
