@@ -185,7 +185,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         DataTable dtagency = new DataTable();
         dtagency.Rows.Clear();
 
-        if (Convert.ToString(Session["AgencyData"]) != "")
+        if (Session["AgencyData"] is DataTable)
         {
             dtagency = ((DataTable)Session["AgencyData"]);
             if (dtagency.Rows.Count > 0)
@@ -258,7 +258,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
     private void BindAgencyData()
     {
         DataTable dt = new DataTable();
-        if (Convert.ToString(Session["AgencyData"]) != "")
+        if (Session["AgencyData"] is DataTable)
         {
             dt = ((DataTable)Session["AgencyData"]);
             if (dt.Rows.Count > 0)

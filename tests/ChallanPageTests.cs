@@ -115,6 +115,11 @@ public class ChallanPageTests
         Assert.Contains("txtagency", page.Html);
         page.Click("Cancel");
         Assert.DoesNotContain("txtagency", page.Html);
+
+        page = new Browser().Open("?ChallanID=" + AddChallan(NewNumber(), 1)).Click("Edit");
+        page.Fields[page.Field("txtagency")] = "First Agency";
+        page.Click("Update");
+        Assert.Contains(">First Agency<", page.Html);
     }
 
     [Fact]
