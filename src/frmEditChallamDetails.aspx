@@ -43,7 +43,8 @@
                     <td>
                         <asp:GridView ID="grdeditagency" runat="server" AutoGenerateColumns="False" DataKeyNames="WitnessID,ChallanID"
                             OnRowEditing="grdeditagency_RowEditing" OnRowUpdating="grdeditagency_RowUpdating"
-                            OnRowDeleting="grdeditagency_RowDeleting" OnRowCancelingEdit="grdeditagency_RowCancelingEdit">
+                            OnRowDeleting="grdeditagency_RowDeleting" OnRowCancelingEdit="grdeditagency_RowCancelingEdit"
+                            OnRowDataBound="grdeditagency_RowDataBound">
                             <Columns>
                                 <asp:TemplateField HeaderText="Sr. No"><ItemTemplate><%# Container.DataItemIndex + 1 %></ItemTemplate></asp:TemplateField>
                                 <asp:TemplateField HeaderText="Agency Name">

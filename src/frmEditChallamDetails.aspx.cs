@@ -359,6 +359,11 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
             ScriptManager.RegisterStartupScript(this.Page, Page.GetType(), "MyScript", script, true);
         }
     }
+    protected void grdeditagency_RowDataBound(object sender, GridViewRowEventArgs e)
+    {
+        if (e.Row.RowType == DataControlRowType.DataRow)
+            e.Row.Cells[3].Attributes.Add("onclick", "return confirm('Do You Really Want To Delete Agency Name');");
+    }
     protected void grdeditagency_RowEditing(object sender, GridViewEditEventArgs e)
     {
         GridView grd = (GridView)sender;
