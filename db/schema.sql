@@ -58,6 +58,6 @@ CREATE OR REPLACE PROCEDURE sp_tbAuditData(UserID INT, ActionDate VARCHAR(50), A
   ActionComment INT, Remark VARCHAR(200))
 BEGIN
   INSERT INTO tbAuditData (UserID, ActionDate, ActionCategory, KeyValue, KeyText, ActionComment, Remark)
-  VALUES (UserID, STR_TO_DATE(ActionDate, '%m/%d/%y %h:%i'), ActionCategory, KeyValue, KeyText, ActionComment, Remark);
+  VALUES (UserID, STR_TO_DATE(ActionDate, '%m/%d/%y %H:%i'), ActionCategory, KeyValue, KeyText, ActionComment, Remark);
 END//
 DELIMITER ;

@@ -123,7 +123,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         {
             dtchk = DateTime.Now;
             string timed_1;
-            timed_1 = dtchk.ToString("MM/dd/yy hh:mm");
+            timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
 
             dbobj.dbManager.Open();
             dbobj.dbManager.CreateParameters(14);
@@ -156,7 +156,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 }
                 clsFunction cls_Audit = new clsFunction();
                 dtchk = DateTime.Now;
-                timed_1 = dtchk.ToString("MM/dd/yy hh:mm");
+                timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
                 cls_Audit.Insert_AuditData(Convert.ToInt32(Session["UserId"]), timed_1
                 , Convert.ToInt32(clsFunction.eActionCategory.Challan_Master), Convert.ToInt32(keyvalue),
             Keytext, Convert.ToInt32(clsFunction.eActionComment.Ins), "Received");
