@@ -3,7 +3,7 @@ using System.Data;
 public class clsFunction
 {
     public enum eActionCategory { Challan_Master = 1 }
-    public enum eActionComment { Ins = 1 }
+    public enum eActionComment { Ins = 1, Upd = 2 }
 
     AccessDB dbobj = new AccessDB();
 

@@ -159,7 +159,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
                 cls_Audit.Insert_AuditData(Convert.ToInt32(Session["UserId"]), timed_1
                 , Convert.ToInt32(clsFunction.eActionCategory.Challan_Master), Convert.ToInt32(keyvalue),
-            Keytext, Convert.ToInt32(clsFunction.eActionComment.Ins), "Received");
+            Keytext, Convert.ToInt32(clsFunction.eActionComment.Upd), "Updated");
 
                 UpdateWitness(Convert.ToInt32(challanid));
 

@@ -63,7 +63,7 @@ public class ChallanPageTests
         page.Press("btneditchallan");
         Assert.Contains("Challan Updated Successfully.", page.Html);
         Assert.Equal(number + "b", Scalar("SELECT Cust_Challanno FROM tbChallanMaster WHERE ChallanID = @p0 AND Cust_ChallanDate = '2026-11-05' AND Priority = 0", id));
-        Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM tbAuditData WHERE KeyValue = @p0 AND Remark = 'Received'", id));
+        Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM tbAuditData WHERE KeyValue = @p0 AND Remark = 'Updated'", id));
     }
 
     [Fact]
