@@ -39,7 +39,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         dbobj.dbManager.Open();
         dbobj.dbManager.CreateParameters(14);
         dbobj.dbManager.AddParameters(0, "@flag", 3, "Input", 0);
-        dbobj.dbManager.AddParameters(1, "@ChallanID", Convert.ToInt32(challanid), "Input", 0);
+        dbobj.dbManager.AddParameters(1, "@ChallanID", challanid, "Input", 0);
         dbobj.dbManager.AddParameters(2, "@ChallanDate", DateTime.Now, "Input", 0);
         dbobj.dbManager.AddParameters(3, "@CustID", "", "Input", 0);
         dbobj.dbManager.AddParameters(4, "@Cust_Challanno", "", "Input", 0);
@@ -106,13 +106,13 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         string timed;
         timed = dtchk.ToLongTimeString();
         string dated;
-        dated = txteditCustChallanDate.Text.ToString() + " " + timed.ToString();
+        dated = txteditCustChallanDate.Text + " " + timed;
 
         string dated1;
 
         string timen;
         timen = DateTime.Now.ToLongTimeString();
-        dated1 = txteditReportDeliveryDate.Text.ToString() + " " + timen.ToString();
+        dated1 = txteditReportDeliveryDate.Text + " " + timen;
 
         int priority = 0;
         if (rdbtnedit_High.Checked)
@@ -128,7 +128,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
             dbobj.dbManager.Open();
             dbobj.dbManager.CreateParameters(14);
             dbobj.dbManager.AddParameters(0, "@flag", 4, "Input", 0);
-            dbobj.dbManager.AddParameters(1, "@ChallanID", Convert.ToInt32(challanid), "Input", 0);
+            dbobj.dbManager.AddParameters(1, "@ChallanID", challanid, "Input", 0);
             dbobj.dbManager.AddParameters(2, "@ChallanDate", timed_1, "Input", 0);
             dbobj.dbManager.AddParameters(3, "@CustID", "0", "Input", 0);
             dbobj.dbManager.AddParameters(4, "@Cust_Challanno", txteditCustChallanNo.Text.Trim(), "Input", 0);
@@ -146,11 +146,11 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
             string Keytext = "";
             if (Convert.ToUInt32(dbobj.dbManager.Parameters[11].Value) == 1)
             {
-                if (Convert.ToString(dbobj.dbManager.Parameters[12].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[12].Value.ToString().Trim() != "")
                 {
-                    keyvalue = Convert.ToInt32(Convert.ToString(dbobj.dbManager.Parameters[12].Value.ToString().Trim()));
+                    keyvalue = Convert.ToInt32(dbobj.dbManager.Parameters[12].Value.ToString().Trim());
                 }
-                if (Convert.ToString(dbobj.dbManager.Parameters[13].Value.ToString().Trim()) != "")
+                if (dbobj.dbManager.Parameters[13].Value.ToString().Trim() != "")
                 {
                     Keytext = dbobj.dbManager.Parameters[13].Value.ToString().Trim();
                 }
@@ -158,10 +158,10 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 dtchk = DateTime.Now;
                 timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
                 cls_Audit.Insert_AuditData(Convert.ToInt32(Session["UserId"]), timed_1
-                , Convert.ToInt32(clsFunction.eActionCategory.Challan_Master), Convert.ToInt32(keyvalue),
+                , Convert.ToInt32(clsFunction.eActionCategory.Challan_Master), keyvalue,
             Keytext, Convert.ToInt32(clsFunction.eActionComment.Upd), "Updated");
 
-                UpdateWitness(Convert.ToInt32(challanid));
+                UpdateWitness(challanid);
 
 
                 strn = "Challan Updated Successfully. ";
@@ -219,7 +219,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         dtNewdr["AgencyNm"] = "No Agency";
 
         dt.Rows.Add(dtNewdr);
-        Session["AgencyData"] = (DataTable)dt;
+        Session["AgencyData"] = dt;
 
         if (grdeditagency.Rows.Count > 0)
         {
@@ -316,7 +316,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
             dbobj.dbManager.AddParameters(7, "@OutParaTable", "inoutparam", "Output", 150);
             dbobj.dbManager.ExecuteNonQuery(CommandType.StoredProcedure, "sp_tbWitness");
 
-            if (Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()) == "1")
+            if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() == "1")
             {
                 string message = "Agency Deleted Successfully.";
                 string script = string.Format("alert('{0}');", message);
@@ -394,7 +394,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
 
             TextBox txttextname = (TextBox)grdeditagency.Rows[0].Cells[1].Controls[1];
 
-            if (CheckAgencyValidation(Convert.ToString(txttextname.Text)))
+            if (CheckAgencyValidation(txttextname.Text))
             {
                 dbobj.dbManager.Open();
                 dbobj.dbManager.CreateParameters(8);
@@ -402,7 +402,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 dbobj.dbManager.AddParameters(1, "@WitnessID", "", "Input", 0);
                 dbobj.dbManager.AddParameters(2, "@ChallanID", challanid, "Input", 0);
                 dbobj.dbManager.AddParameters(3, "@Witness", "", "Input", 0);
-                dbobj.dbManager.AddParameters(4, "@AgencyNm", Convert.ToString(txttextname.Text), "Input", 0);
+                dbobj.dbManager.AddParameters(4, "@AgencyNm", txttextname.Text, "Input", 0);
                 dbobj.dbManager.AddParameters(5, "@ResultId", 0, "Output", 0);
                 dbobj.dbManager.AddParameters(6, "@OutParaID", "inoutparam", "Output", 150);
                 dbobj.dbManager.AddParameters(7, "@OutParaTable", "inoutparam", "Output", 150);
@@ -410,7 +410,7 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
 
 
 
-                if (Convert.ToString(dbobj.dbManager.Parameters[5].Value.ToString().Trim()) == "1")
+                if (dbobj.dbManager.Parameters[5].Value.ToString().Trim() == "1")
                 {
                     DataSet ds = new DataSet();
                     dbobj.dbManager.Open();
@@ -446,10 +446,10 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
             int i = e.RowIndex;
             GridViewRow row = grdeditagency.Rows[i];
             TextBox txtagyc = (TextBox)grdeditagency.Rows[e.RowIndex].Cells[1].FindControl("txtagency");
-            if (CheckAgencyValidation(Convert.ToString(txtagyc.Text)))
+            if (CheckAgencyValidation(txtagyc.Text))
             {
                 dtagency.Rows[e.RowIndex]["AgencyNm"] = txtagyc.Text;
-                Session["AgencyData"] = (DataTable)dtagency;
+                Session["AgencyData"] = dtagency;
                 grdeditagency.EditIndex = -1;
                 BindAgencyData();
             }
