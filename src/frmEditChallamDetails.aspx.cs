@@ -367,8 +367,6 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
     protected void grdeditagency_RowEditing(object sender, GridViewEditEventArgs e)
     {
         GridView grd = (GridView)sender;
-        int InID = 0;
-        InID = Convert.ToInt32(((IDictionary)grdeditagency.DataKeys[e.NewEditIndex].Values)["ChallanID"].ToString());
         grd.EditIndex = e.NewEditIndex;
         BindAgencyData();
     }
@@ -443,8 +441,6 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         else
         {
             dtagency = (DataTable)Session["AgencyData"];
-            int i = e.RowIndex;
-            GridViewRow row = grdeditagency.Rows[i];
             TextBox txtagyc = (TextBox)grdeditagency.Rows[e.RowIndex].Cells[1].FindControl("txtagency");
             if (CheckAgencyValidation(txtagyc.Text))
             {
@@ -453,9 +449,6 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 grdeditagency.EditIndex = -1;
                 BindAgencyData();
             }
-            int InID;
-            InID = Convert.ToInt32(((IDictionary)grdeditagency.DataKeys[e.RowIndex].Values)["ChallanID"].ToString());
-            
 
         }
 
@@ -464,7 +457,6 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
     }
     protected void grdeditagency_RowCancelingEdit(object sender, GridViewCancelEditEventArgs e)
     {
-        GridView grd = (GridView)sender;
         grdeditagency.EditIndex = -1;
         BindAgencyData();
     }
