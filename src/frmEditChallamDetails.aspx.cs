@@ -371,9 +371,9 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         BindAgencyData();
     }
 
-    public Boolean CheckAgencyValidation(String agecny)
+    public Boolean CheckAgencyValidation(String agency)
     {
-        if (agecny == "")
+        if (agency == "")
         {
             String strn = "Enter Agency Name ";
             String msg = "<script language=\"javascript\">alert('" + strn + "'); </script>";
@@ -441,10 +441,10 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         else
         {
             dtagency = (DataTable)Session["AgencyData"];
-            TextBox txtagyc = (TextBox)grdeditagency.Rows[e.RowIndex].Cells[1].FindControl("txtagency");
-            if (CheckAgencyValidation(txtagyc.Text))
+            TextBox txtagency = (TextBox)grdeditagency.Rows[e.RowIndex].Cells[1].FindControl("txtagency");
+            if (CheckAgencyValidation(txtagency.Text))
             {
-                dtagency.Rows[e.RowIndex]["AgencyNm"] = txtagyc.Text;
+                dtagency.Rows[e.RowIndex]["AgencyNm"] = txtagency.Text;
                 Session["AgencyData"] = dtagency;
                 grdeditagency.EditIndex = -1;
                 BindAgencyData();
