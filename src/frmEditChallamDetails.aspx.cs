@@ -122,14 +122,14 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
         if (challanid != 0)
         {
             dtchk = DateTime.Now;
-            string timed_1;
-            timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
+            string currentdatetime;
+            currentdatetime = dtchk.ToString("MM/dd/yy HH:mm");
 
             dbobj.dbManager.Open();
             dbobj.dbManager.CreateParameters(14);
             dbobj.dbManager.AddParameters(0, "@flag", 4, "Input", 0);
             dbobj.dbManager.AddParameters(1, "@ChallanID", challanid, "Input", 0);
-            dbobj.dbManager.AddParameters(2, "@ChallanDate", timed_1, "Input", 0);
+            dbobj.dbManager.AddParameters(2, "@ChallanDate", currentdatetime, "Input", 0);
             dbobj.dbManager.AddParameters(3, "@CustID", "0", "Input", 0);
             dbobj.dbManager.AddParameters(4, "@Cust_Challanno", txteditCustChallanNo.Text.Trim(), "Input", 0);
             dbobj.dbManager.AddParameters(5, "@Cust_ChallanDate", dated, "Input", 0);
@@ -156,8 +156,8 @@ public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
                 }
                 clsFunction cls_Audit = new clsFunction();
                 dtchk = DateTime.Now;
-                timed_1 = dtchk.ToString("MM/dd/yy HH:mm");
-                cls_Audit.Insert_AuditData(Convert.ToInt32(Session["UserId"]), timed_1
+                currentdatetime = dtchk.ToString("MM/dd/yy HH:mm");
+                cls_Audit.Insert_AuditData(Convert.ToInt32(Session["UserId"]), currentdatetime
                 , Convert.ToInt32(clsFunction.eActionCategory.Challan_Master), keyvalue,
             Keytext, Convert.ToInt32(clsFunction.eActionComment.Upd), "Updated");
 
