@@ -4,7 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
-using System.Collections;
 using System.Data.SqlClient;
 
 public partial class MasterForms_frmEditChallamDetails : System.Web.UI.Page
